@@ -1,0 +1,116 @@
+using UnityEngine.Audio;
+using UnityEngine;
+using System.Collections.Generic;
+using UnityEngine.UI;
+
+public class scoreLoader : MonoBehaviour
+{
+    GameObject pointText;
+    GameObject heatText;
+    GameObject highText;
+
+    int totalPoints;
+    int totalHeat;
+
+    Image heatBar;
+
+
+    List<int> highScores = new List<int>();
+    
+    
+    AudioSource replikSource;
+
+    public AudioClip[] nyHighScoreSounds;
+    public AudioMixerGroup fxMixer;
+
+
+    void Start()
+    {
+        //add audio source 
+        replikSource = gameObject.AddComponent<AudioSource>();
+        //output to fx mixer
+        replikSource.outputAudioMixerGroup = fxMixer;
+
+
+        //find player score and print it on text element with tag pointtext
+        pointText = GameObject.FindGameObjectWithTag("pointText");
+        //if the text component exsists then it is the main scene
+        if (pointText != null)
+        {
+            // Missing key reads as 0, so a first run shows 0 points.
+            totalPoints = PlayerPrefs.GetInt("score");
+
+            //we print the text
+            Text pointText1 = pointText.gameObject.GetComponent<Text>();
+            pointText1.text = totalPoints + " Points";
+            
+            
+        }
+
+        //inti heat bar
+        heatBar = GameObject.Find("Heat Bar Fluid").GetComponent<Image>();
+        if (totalHeat == 0)
+        {
+            // fillAmount is clamped to 0..1, so 100 shows a full bar.
+            heatBar.fillAmount = 100f;
+        }
+        else
+        {
+            heatBar.fillAmount = totalHeat / 100f;
+        }
+
+        highText = GameObject.FindGameObjectWithTag("highScoreText");
+            
+        string highScoreString = string.Empty;
+            
+        #region highscore insert new score calculation
+        // Unset slots read as 0, so any score of 0 or more enters an empty table.
+        highScores.Insert(0,PlayerPrefs.GetInt("high0"));
+        highScores.Insert(1, PlayerPrefs.GetInt("high1"));
+        highScores.Insert(2, PlayerPrefs.GetInt("high2"));
+        highScores.Insert(3, PlayerPrefs.GetInt("high3"));
+        highScores.Insert(4, PlayerPrefs.GetInt("high4"));
+
+            highScoreString = "Highscores \n";
+            int temp =0;
+            bool temp1 = false;
+
+            // Merge the new score into the sorted table. Example: table 50,40,30,20,10 and score
+            // 35 gives 50,40,35,30,20; the 10 drops out.
+            for (int i = 0; i < highScores.Count; i++)
+            {
+                // Using >= puts a tied new score above the old equal one. temp1 keeps it to one
+                // insert per round.
+                if (totalPoints >=  highScores[i] && temp1 == false)
+                {
+                   highScoreString = highScoreString + "<b><i>" + (i+1) + ". " + totalPoints + "</i></b>" + " \r\n";
+
+                   // From here each slot takes the old entry one place up, shifting the rest down
+                   // by one.
+                   temp = -1;
+                   temp1 = true;
+                   PlayerPrefs.SetInt("high" + i, totalPoints);
+
+                   PlayNyHighScore();
+               }
+                else if(i+temp <= highScores.Count-1)
+                {
+                   highScoreString = highScoreString + (i + 1) + ". " + highScores[i + temp] + "\r\n";
+                    PlayerPrefs.SetInt("high" + i, highScores[i + temp]);
+                }
+            }
+        #endregion
+
+        //we print the text
+        Text highText1 = highText.gameObject.GetComponent<Text>();
+        highText1.text = highScoreString;
+
+
+    }
+    void PlayNyHighScore()
+    {
+        // Needs at least one clip; the int Random.Range excludes the max, so every index is valid.
+        replikSource.clip = nyHighScoreSounds[Random.Range(0, nyHighScoreSounds.Length)];
+        replikSource.Play();
+    }
+}
