@@ -14,7 +14,7 @@ public class Back : MonoBehaviour
     {
         // Returning to Credits would loop back to itself, so that stored value is ignored.
         if (PlayerPrefs.GetString("PlayerPrefsLastScene") != "Credits") {
-            lastScene = PlayerPrefs.GetString("PlayerPrefsLastScene");
+            lastScene = PlayerPrefs.GetString("PlayerPrefsLastScene", lastScene);
         }
     }
 

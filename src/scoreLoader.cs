@@ -39,6 +39,7 @@ public class scoreLoader : MonoBehaviour
         {
             // Missing key reads as 0, so a first run shows 0 points.
             totalPoints = PlayerPrefs.GetInt("score");
+            totalHeat = PlayerPrefs.GetInt("heat");
 
             //we print the text
             Text pointText1 = pointText.gameObject.GetComponent<Text>();
