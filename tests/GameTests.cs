@@ -51,7 +51,7 @@ public class GameTests
     // Lets the game run until the end scene has loaded, then gives its first screen.
     string EndScreen()
     {
-        for (int frames = 0; frames < 1000 && Scene != "slut"; frames++) Run("wait 0.02");
+        for (int steps = 0; steps < 1000 && Scene != "slut"; steps++) Run("wait 0.02");
         return Run("wait 0.1", "show");
     }
 
