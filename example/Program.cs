@@ -61,9 +61,8 @@ public static class Game
                 case "key": PlayerLoop.HoldKey(rest); break;
                 case "wait": PlayerLoop.Run(float.Parse(rest, CultureInfo.InvariantCulture)); break;
                 case "load":
-                    int index = PlayerLoop.scenes.FindIndex(s => s.name == rest);
-                    if (index < 0) throw new System.ArgumentException("no scene " + rest);
-                    PlayerLoop.Load(index);
+                    SceneManager.LoadScene(rest);
+                    PlayerLoop.Load(PlayerLoop.pending);
                     PlayerLoop.Frame();
                     break;
                 case "show": Show(); break;
@@ -104,9 +103,9 @@ public static class Game
         if (!o.activeSelf) return;
         Transform t = o.transform;
         string line = indent + o.name + " at " + Vector(t.position) + " scale " + Vector(t.worldScale);
-        if (o.GetComponent<Image>() != null) line += " fill " + Number(o.GetComponent<Image>().fillAmount);
-        if (o.GetComponent<Slider>() != null) line += " value " + Number(o.GetComponent<Slider>().value);
-        if (o.GetComponent<SpriteRenderer>()?.color.a < 1) line += " alpha " + Number(o.GetComponent<SpriteRenderer>().color.a);
+        if (o.GetComponent<Image>() is Image image) line += " fill " + Number(image.fillAmount);
+        if (o.GetComponent<Slider>() is Slider slider) line += " value " + Number(slider.value);
+        if (o.GetComponent<SpriteRenderer>() is SpriteRenderer sprite && sprite.color.a < 1) line += " alpha " + Number(sprite.color.a);
         if (t.eulerAngles.magnitude > 0) line += " rotation " + Vector(t.eulerAngles);
         output.WriteLine(line);
         foreach (string text in o.GetComponent<Text>()?.text.Split('\n') ?? new string[0])
