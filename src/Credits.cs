@@ -19,9 +19,7 @@ public class Credits : MonoBehaviour
     }
 
     void Update() {
-        // GetKey is true every frame the key is held, so this restarts the sound and queues
-        // another wait each frame.
-        if (Input.GetKey("escape")) {
+        if (Input.GetKeyDown("escape")) {
             clickSource.Play();
             QuitWait();
         }

@@ -85,7 +85,7 @@ public class GameManager : MonoBehaviour
     void InitGame() {
         pointsText = GameObject.Find("Points Text").GetComponent<Text>();
         heatBar = GameObject.Find("Heat Bar Fluid").GetComponent<Image>();
-        // Music is optional here, but PlayGameEndSound calls it without a null check.
+        // Music is optional here; PlayGameEndSound stops it only when found.
         if (GameObject.Find("Music") != null) {
             music = GameObject.Find("Music").GetComponent<Music_control>();
         }
@@ -189,7 +189,7 @@ public class GameManager : MonoBehaviour
 
     public void TakeFood(GameObject food, int points, int heat) {
         FoodController foodController = food.GetComponent<FoodController>();
-        if (foodController.clickSounds != null) {
+        if (foodController.clickSounds != null && foodController.clickSounds.Length > 0) {
             clickSource.clip = foodController.clickSounds[Random.Range(0, foodController.clickSounds.Length)];
             clickSource.pitch = Random.Range(0.95f, 1.05f);
             clickSource.Play();
@@ -218,6 +218,8 @@ public class GameManager : MonoBehaviour
         // The end scene reads the final score and heat from these keys.
         PlayerPrefs.SetInt("score", totalPoints);
         PlayerPrefs.SetInt("heat", totalHeat);
+        // A new score, which the end scene enters into the high score table once.
+        PlayerPrefs.SetInt("scoreEntered", 0);
 
         incrementPoints();
         incrementHeat();
@@ -228,6 +230,8 @@ public class GameManager : MonoBehaviour
             totalHeat = 0;
         } else if (totalHeat > maxHeat) {
             SceneLoader();
+            // The game is over, so the box is not closed and the hidden boxes stay hidden.
+            return;
         }
 
         // The third item taken closes the box; CloseBox resets foodNumber to 0.
@@ -303,8 +307,7 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Can be reached twice in one take, through the heat limit and then through CloseBox on turn
-    /// five.
+    /// Reached once a game: through the heat limit, or through CloseBox on turn five.
     /// </summary>
     void SceneLoader() {
 
@@ -369,8 +372,9 @@ public class GameManager : MonoBehaviour
             replikSource.clip = replikBustedSound;
         }
         
-        // Throws if no Music object was found at start.
-        music.StopMusic();
+        if (music != null) {
+            music.StopMusic();
+        }
         replikSource.Play();
     }
 

@@ -16,8 +16,7 @@ public class exitScript : MonoBehaviour
     }
 
     void Update() {
-        // Held Escape replays the sound and queues another wait every frame.
-        if (Input.GetKey("escape")) {
+        if (Input.GetKeyDown("escape")) {
             clickSource.Play();
             QuitWait();
         }

@@ -11,6 +11,7 @@ public class scoreLoader : MonoBehaviour
 
     int totalPoints;
     int totalHeat;
+    bool isNewScore;
 
     Image heatBar;
 
@@ -40,6 +41,9 @@ public class scoreLoader : MonoBehaviour
             // Missing key reads as 0, so a first run shows 0 points.
             totalPoints = PlayerPrefs.GetInt("score");
             totalHeat = PlayerPrefs.GetInt("heat");
+            // A game's score enters the table once, not again each time this scene loads.
+            isNewScore = PlayerPrefs.GetInt("scoreEntered") == 0;
+            PlayerPrefs.SetInt("scoreEntered", 1);
 
             //we print the text
             Text pointText1 = pointText.gameObject.GetComponent<Text>();
@@ -82,7 +86,7 @@ public class scoreLoader : MonoBehaviour
             {
                 // Using >= puts a tied new score above the old equal one. temp1 keeps it to one
                 // insert per round.
-                if (totalPoints >=  highScores[i] && temp1 == false)
+                if (isNewScore && totalPoints >=  highScores[i] && temp1 == false)
                 {
                    highScoreString = highScoreString + "<b><i>" + (i+1) + ". " + totalPoints + "</i></b>" + " \r\n";
 

@@ -119,6 +119,7 @@ public class GameTests
         Assert.Contains("Heat Bar Fluid at (0, 0, 0) scale (1, 1, 1) fill 0.1\n", screen);
         Assert.Single(Regex.Matches(screen, "Burger\\(Clone\\) at"));
         Assert.Equal((8, 10), (PlayerPrefs.GetInt("score"), PlayerPrefs.GetInt("heat")));
+        GameObject.Find("Carrot(Clone)").GetComponent<FoodController>().clickSounds = new AudioClip[0];
         Assert.Contains("Point: 7\n", Run("click Carrot(Clone)", "wait 0.05", "show"));
         screen = Run("wait 1", "show");
         Assert.Contains("Point: 6\n", screen);
@@ -162,6 +163,14 @@ public class GameTests
         Run("wait 1");
         Assert.Equal("Main", Scene);
         Assert.StartsWith("scene slut", EndScreen());
+
+        // Main started with no Music object; the third chili of the first box busts the game.
+        Object.Destroy(GameObject.Find("Music"));
+        Random.InitState(28);
+        Run("load Main");
+        TakeAll();
+        Assert.Empty(GameObject.FindGameObjectsWithTag("Lunch Box"));
+        Assert.StartsWith("scene slut", EndScreen());
     }
 
     [Fact]
@@ -199,7 +208,13 @@ public class GameTests
         Assert.Contains("Heat Bar Fluid at (0, 0, 0) scale (1, 1, 1) fill 1\n", screen);
         Assert.Equal(new[] { 50, 40, 30, 30, 20 }, Enumerable.Range(0, 5).Select(i => PlayerPrefs.GetInt("high" + i)));
 
+        // Back from Credits shows the same score again without entering it twice.
+        screen = Run("click Credits", "wait 0.5", "click Back", "wait 0.4", "show");
+        Assert.Contains("| 1. 50\n  | 2. 40\n  | 3. 30\n  | 4. 30\n  | 5. 20\n", screen);
+        Assert.DoesNotContain("plays new high score", screen);
+
         PlayerPrefs.SetInt("score", 5);
+        PlayerPrefs.SetInt("scoreEntered", 0);
         screen = Run("load slut", "show");
         Assert.Contains("| 1. 50\n  | 2. 40\n  | 3. 30\n  | 4. 30\n  | 5. 20\n", screen);
         Assert.DoesNotContain("plays new high score", screen);

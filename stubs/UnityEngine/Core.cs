@@ -218,7 +218,7 @@ namespace UnityEngine
         internal static readonly List<GameObject> roots = new List<GameObject>();
         internal static readonly List<Scheduled> invokes = new List<Scheduled>(), routines = new List<Scheduled>();
         internal static int frame, active = -1, pending = -1;
-        internal static string heldKey;
+        internal static string heldKey, lastKey;
         static GameObject pointer;
 
         public static void AddScene(string name, Action build) => scenes.Add((name, build));
@@ -257,6 +257,7 @@ namespace UnityEngine
             foreach (Scheduled routine in routines.Where(r => r.at <= Time.time).ToList())
                 if (routines.Contains(routine)) Step(routine);
             if (pending >= 0) Load(pending);
+            lastKey = heldKey;
         }
 
         public static void Run(float seconds)

@@ -94,6 +94,9 @@ namespace UnityEngine
     public static class Input
     {
         public static bool GetKey(string name) => name == PlayerLoop.heldKey;
+
+        // Only in the first frame of a hold.
+        public static bool GetKeyDown(string name) => GetKey(name) && name != PlayerLoop.lastKey;
     }
 
     public static class Application
