@@ -46,8 +46,7 @@ public class scoreLoader : MonoBehaviour
             PlayerPrefs.SetInt("scoreEntered", 1);
 
             //we print the text
-            Text pointText1 = pointText.gameObject.GetComponent<Text>();
-            pointText1.text = totalPoints + " Points";
+            pointText.GetComponent<Text>().text = totalPoints + " Points";
             
             
         }
@@ -77,38 +76,37 @@ public class scoreLoader : MonoBehaviour
         highScores.Insert(4, PlayerPrefs.GetInt("high4"));
 
             highScoreString = "Highscores \n";
-            int temp =0;
-            bool temp1 = false;
+            int shift =0;
+            bool isInserted = false;
 
             // Merge the new score into the sorted table. Example: table 50,40,30,20,10 and score
             // 35 gives 50,40,35,30,20; the 10 drops out.
             for (int i = 0; i < highScores.Count; i++)
             {
-                // Using >= puts a tied new score above the old equal one. temp1 keeps it to one
-                // insert per round.
-                if (isNewScore && totalPoints >=  highScores[i] && temp1 == false)
+                // Using >= puts a tied new score above the old equal one. isInserted keeps it to
+                // one insert per round.
+                if (isNewScore && totalPoints >=  highScores[i] && isInserted == false)
                 {
                    highScoreString = highScoreString + "<b><i>" + (i+1) + ". " + totalPoints + "</i></b>" + " \r\n";
 
                    // From here each slot takes the old entry one place up, shifting the rest down
                    // by one.
-                   temp = -1;
-                   temp1 = true;
+                   shift = -1;
+                   isInserted = true;
                    PlayerPrefs.SetInt("high" + i, totalPoints);
 
                    PlayNyHighScore();
                }
-                else if(i+temp <= highScores.Count-1)
+                else if(i+shift <= highScores.Count-1)
                 {
-                   highScoreString = highScoreString + (i + 1) + ". " + highScores[i + temp] + "\r\n";
-                    PlayerPrefs.SetInt("high" + i, highScores[i + temp]);
+                   highScoreString = highScoreString + (i + 1) + ". " + highScores[i + shift] + "\r\n";
+                    PlayerPrefs.SetInt("high" + i, highScores[i + shift]);
                 }
             }
         #endregion
 
         //we print the text
-        Text highText1 = highText.gameObject.GetComponent<Text>();
-        highText1.text = highScoreString;
+        highText.GetComponent<Text>().text = highScoreString;
 
 
     }
