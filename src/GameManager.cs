@@ -97,19 +97,19 @@ public class GameManager : MonoBehaviour
         // Spawn Lunch Boxes
 
         GameObject lunchBoxVariant = lunchBoxVariants[Random.Range(0, lunchBoxVariants.Length)];
-        GameObject newLunchBox = Instantiate(lunchBoxVariant, new Vector3(-16, 7, 0), Quaternion.identity);
+        Instantiate(lunchBoxVariant, new Vector3(-16, 7, 0), Quaternion.identity);
         
         lunchBoxVariant = lunchBoxVariants[Random.Range(0, lunchBoxVariants.Length)];
-        newLunchBox = Instantiate(lunchBoxVariant, new Vector3(0, 12, -2), Quaternion.identity);
+        Instantiate(lunchBoxVariant, new Vector3(0, 12, -2), Quaternion.identity);
 
         lunchBoxVariant = lunchBoxVariants[Random.Range(0, lunchBoxVariants.Length)];
-        newLunchBox = Instantiate(lunchBoxVariant, new Vector3(15, 8, 0), Quaternion.identity);
+        Instantiate(lunchBoxVariant, new Vector3(15, 8, 0), Quaternion.identity);
 
         lunchBoxVariant = lunchBoxVariants[Random.Range(0, lunchBoxVariants.Length)];
-        newLunchBox = Instantiate(lunchBoxVariant, new Vector3(-8, -6, 0), Quaternion.identity);
+        Instantiate(lunchBoxVariant, new Vector3(-8, -6, 0), Quaternion.identity);
 
         lunchBoxVariant = lunchBoxVariants[Random.Range(0, lunchBoxVariants.Length)];
-        newLunchBox = Instantiate(lunchBoxVariant, new Vector3(11, -7, 0), Quaternion.identity);
+        Instantiate(lunchBoxVariant, new Vector3(11, -7, 0), Quaternion.identity);
 
         // Collects boxes by tag, so every lunch box prefab must carry the "Lunch Box" tag.
         lunchBoxes = GameObject.FindGameObjectsWithTag("Lunch Box");
@@ -294,15 +294,15 @@ public class GameManager : MonoBehaviour
             currentHeat += 1;
             // The bar is scaled by a fixed 100, not maxHeat; for example, heat 50 fills half the
             // bar.
-            heatBar.fillAmount = (float)currentHeat / 100f;
+            heatBar.fillAmount = currentHeat / 100f;
             Invoke("incrementHeat", heatCountSpeed);
         } else if (currentHeat > totalHeat) {
             currentHeat -= 1;
-            heatBar.fillAmount = (float)currentHeat / 100f;
+            heatBar.fillAmount = currentHeat / 100f;
             Invoke("incrementHeat", heatCountSpeed);
         } else {
             currentHeat = totalHeat;
-            heatBar.fillAmount = (float)totalHeat / 100f;
+            heatBar.fillAmount = totalHeat / 100f;
         }
     }
 
