@@ -40,10 +40,8 @@ public class Load_prefs : MonoBehaviour
             fxMixer.SetFloat("fxParam", fxVolume);
     }
 
-    void SetMusicVolume(float fxVolume)
+    void SetMusicVolume(float musicVolume)
     {
-        // Reads the field, not the parameter; they hold the same value here only because Start
-        // sets the field first.
         if (musicVolume <= -40)
             musicMixer.SetFloat("musicParam", -80);
         else

@@ -104,9 +104,8 @@ public class Menu : MonoBehaviour
             fxMixer.SetFloat("fxParam", fxVolume);
     }
 
-    void SetMusicVolume(float fxVolume)
+    void SetMusicVolume(float musicVolume)
     {
-        // Reads the field rather than the parameter; musicChanged sets the field first.
         if (musicVolume <= -40)
             musicMixer.SetFloat("musicParam", -80);
         else
